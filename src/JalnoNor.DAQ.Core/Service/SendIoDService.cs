@@ -1,4 +1,5 @@
 using JalnoNor.DAQ.Core.Model;
+using JalnoNor.DAQ.ThriftSDK.Model;
 using JalnoNor.DAQ.ThriftSDK.Service;
 using System;
 using System.Collections.Concurrent;
@@ -41,7 +42,7 @@ namespace JalnoNor.DAQ.Core.Service
                 }
 
                 int sendLength = vehicleList.Count;
-                int retCode= IoDClient.client.onUploadVehicleInfos(vehicleList);
+                int retCode= IoDClient.client.onUploadVehicleInfos(vehicleList).Result;
                 String showMsg = null;
                 if (retCode == 200)
                 {
@@ -86,7 +87,7 @@ namespace JalnoNor.DAQ.Core.Service
 
 
                 int sendLength = faceInfoList.Count;
-                int retCode = IoDClient.client.onUploadFaceInfos(faceInfoList);
+                int retCode = IoDClient.client.onUploadFaceInfos(faceInfoList).Result;
 
                 String showMsg = null;
                 if (retCode == 200)

@@ -1,5 +1,6 @@
 using JalnoNor.DAQ.Core.FileBuffer;
 using JalnoNor.DAQ.Core.Service;
+using JalnoNor.DAQ.ThriftSDK.Model;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;

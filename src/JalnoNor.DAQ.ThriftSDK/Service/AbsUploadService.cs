@@ -1,5 +1,6 @@
 using JalnoNor.DAQ.Core.FileBuffer;
 using System;
+using System.IO;
 using System.Threading;
 using Thrift.Protocol;
 
@@ -13,7 +14,7 @@ namespace JalnoNor.DAQ.Core.Service
         protected bool isRunning = true;
         protected int defaultPerSize = 50;
         protected bool isBuffered = true;
-        protected string folderPath = AppDomain.CurrentDomain.BaseDirectory + "BuffFile\\";
+        protected string folderPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BuffFile/");
         public abstract void SendIoDInfo();
 
         public abstract bool AddQueue(TBase iodInfo);

@@ -212,7 +212,7 @@ namespace JalnoNor.DAQ.Core.Service
         private static CoreService s_coreService = null;       
         private SDKPluginService pluginService = null;
         private SysMemoryService memoryService = null;
-        private string exePath = AppDomain.CurrentDomain.BaseDirectory+ "Config\\";
+        private string exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config/");
         private ITSParamInfo iTSParamInfo;
         private VehicleFieldInfo vehicleFieldInfo;
         private bool isRunning = false;
