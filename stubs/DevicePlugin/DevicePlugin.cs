@@ -17,6 +17,11 @@ namespace DevicePlugin
     {
         private HashSet<string> delivered = new HashSet<string>();
 
+        private List<IDeviceInfo> LoginedDevices()
+        {
+            return loginedITSList.Values.Cast<IDeviceInfo>().Concat(loginedIPCList.Values).ToList();
+        }
+
         public override bool ScanDeviceInfo()
         {
             string root = CoreService.GetInstance().ProcessInfo.DAQServerInfo.accessParams;
@@ -36,7 +41,7 @@ namespace DevicePlugin
                     loginedITSList[device.id] = (ITSInfo)device;
                 Console.WriteLine("login " + device.code + " success");
             }
-            foreach (IDeviceInfo device in loginedITSList.Values.Cast<IDeviceInfo>().Concat(loginedIPCList.Values))
+            foreach (IDeviceInfo device in LoginedDevices())
             {
                 foreach (string file in Directory.GetFiles(Path.Combine(root, device.code), "*.json").OrderBy(f => f))
                 {
@@ -85,7 +90,7 @@ namespace DevicePlugin
 
         public override void LoginOut()
         {
-            foreach (IDeviceInfo device in loginedITSList.Values.Cast<IDeviceInfo>().Concat(loginedIPCList.Values))
+            foreach (IDeviceInfo device in LoginedDevices())
             {
                 device.state = false;
                 Console.WriteLine("logout " + device.code);
