@@ -4,6 +4,7 @@
 using JalnoNor.DAQ.Core.Model;
 using JalnoNor.DAQ.Core.Service;
 using JalnoNor.DAQ.ThriftSDK.Model;
+using JalnoNor.DAQ.Utils;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -54,7 +55,7 @@ namespace DevicePlugin
 
         private void Deliver(IDeviceInfo device, string file)
         {
-            JObject record = JObject.Parse(File.ReadAllText(file));
+            JObject record = JObject.Parse(FileHelper.ReadFile(file));
             VehicleFieldInfo names = CoreService.GetInstance().VehicleFieldInfo;
             string folder = Path.GetDirectoryName(file);
             if (Path.GetFileName(file).StartsWith("face"))
@@ -85,7 +86,7 @@ namespace DevicePlugin
         private void AddImage(List<ImageContent> imageList, string folder, string fileName, string imgType)
         {
             if (!string.IsNullOrEmpty(fileName))
-                imageList.Add(new ImageContent { ImgType = imgType, ImgData = File.ReadAllBytes(Path.Combine(folder, fileName)) });
+                imageList.Add(new ImageContent { ImgType = imgType, ImgData = ImageHelper.ReadImageFile(Path.Combine(folder, fileName)) });
         }
 
         public override void LoginOut()
