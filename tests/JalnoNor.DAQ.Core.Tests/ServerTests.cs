@@ -4,6 +4,8 @@ using JalnoNor.DAQ.ThriftSDK.Model;
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace JalnoNor.DAQ.Core.Tests
@@ -39,6 +41,17 @@ namespace JalnoNor.DAQ.Core.Tests
 
                 core.StopServer();
                 Assert.False(its.state);
+
+                // restarted with no camera root, each scan fails: it is tried once, then waits for the next round
+                core.ProcessInfo.DAQServerInfo.accessParams = null;
+                TextWriter stdout = Console.Out;
+                StringWriter console = new StringWriter();
+                Console.SetOut(console);
+                core.StartServer();
+                Thread.Sleep(1000);
+                core.StopServer();
+                Console.SetOut(stdout);
+                Assert.Single(Regex.Matches(console.ToString(), "the real Data scan failed:System.ArgumentNullException"));
             }
         }
     }

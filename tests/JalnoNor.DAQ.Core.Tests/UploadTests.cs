@@ -1,3 +1,4 @@
+using JalnoNor.DAQ.Core.FileBuffer;
 using JalnoNor.DAQ.Core.Service;
 using JalnoNor.DAQ.ThriftSDK.Model;
 using System;
@@ -43,7 +44,7 @@ namespace JalnoNor.DAQ.Core.Tests
         [Fact]
         public void AFailedSendIsBufferedAndReplayedByTheNextSend()
         {
-            string buffer = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BuffFile");
+            string buffer = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BuffFile", "replayVehicleBuffer");
             int port = IoDTestServer.FreePort();
             UploadVehService vehicles = new UploadVehService();
             vehicles.Start("127.0.0.1", port, "replay");
@@ -59,6 +60,41 @@ namespace JalnoNor.DAQ.Core.Tests
                 vehicles.Stop();
 
                 Assert.Equal(new byte[] { 1, 2, 3 }, iod.Vehicles.Single(v => v.Guid == "v1").ImageList.Single().ImgData);
+            }
+        }
+
+        [Fact]
+        public void AReplayThatFailsHalfwayKeepsEveryRecordForTheNext()
+        {
+            BufferService buffer = new BufferService(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BuffTest/"), "halfVehicleBuffer.txt", "halfVehicleSign.txt");
+            buffer.WriteBuffInfo(Enumerable.Range(1, 60).Select(i => Vehicle("v" + i, (byte)i)).ToList());
+            Assert.False(buffer.ReadBuffInfo<VehicleInfo>(new SendIoDService("127.0.0.1", IoDTestServer.FreePort())));
+            buffer.WriteBuffInfo(Vehicle("v61", 61));
+
+            using (IoDTestServer iod = new IoDTestServer())
+            {
+                Assert.True(buffer.ReadBuffInfo<VehicleInfo>(new SendIoDService("127.0.0.1", iod.Port)));
+                Assert.Equal(Enumerable.Range(1, 61).Select(i => "v" + i), iod.Vehicles.Select(v => v.Guid));
+                Assert.Equal(Enumerable.Range(1, 61).Select(i => (byte)i), iod.Vehicles.Select(v => v.ImageList.Single().ImgData.Single()));
+            }
+        }
+
+        [Fact]
+        public void VehicleAndFaceBuffersInOneFolderAreReplayedApart()
+        {
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BuffTest/");
+            BufferService vehicles = new BufferService(folder, "apartVehicleBuffer.txt", "apartVehicleSign.txt");
+            BufferService faces = new BufferService(folder, "apartFaceBuffer.txt", "apartFaceSign.txt");
+            vehicles.WriteBuffInfo(Vehicle("v1", 1));
+            faces.WriteBuffInfo(new FaceInfo { Guid = "f1", ImageList = new List<ImageContent> { new ImageContent { ImgType = "1", ImgData = new byte[] { 2 } } } });
+
+            using (IoDTestServer iod = new IoDTestServer())
+            {
+                SendIoDService send = new SendIoDService("127.0.0.1", iod.Port);
+                Assert.True(faces.ReadBuffInfo<FaceInfo>(send));
+                Assert.True(vehicles.ReadBuffInfo<VehicleInfo>(send));
+                Assert.Equal(new byte[] { 1 }, iod.Vehicles.Single().ImageList.Single().ImgData);
+                Assert.Empty(Directory.GetFileSystemEntries(folder));
             }
         }
     }

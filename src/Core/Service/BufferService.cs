@@ -24,6 +24,7 @@ namespace JalnoNor.DAQ.Core.FileBuffer
 
         public BufferService(string dllPath,string buffFile,string signFile)
         {
+            dllPath = Path.Combine(dllPath, Path.GetFileNameWithoutExtension(buffFile) + "/");//每个缓存文件一个文件夹，发送完后整体删除
             this.dllPath = dllPath;
             this.buffFileName = buffFile;
             this.signFileName = signFile;
@@ -76,6 +77,7 @@ namespace JalnoNor.DAQ.Core.FileBuffer
                 }
             }
             string IoDStr = JsonConvert.SerializeObject(obj);
+            fsObj.Seek(0, SeekOrigin.End);
             sWriteObj.WriteLine(IoDStr);
         }
 
@@ -123,6 +125,7 @@ namespace JalnoNor.DAQ.Core.FileBuffer
                 List<T> IoDList = new List<T>();//读取出来的车辆列表
 
                 fsObj.Position = 0;//设置文件流的当前位置
+                sReadObj.DiscardBufferedData();
                 
                 int lineNum = 0;//读取指针，跳过已发送行
                 string lineStr = sReadObj.ReadLine();

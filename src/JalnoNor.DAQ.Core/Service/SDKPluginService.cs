@@ -72,12 +72,12 @@ namespace JalnoNor.DAQ.Core.Service
                     }
 
                     this.AbsSDKPlugin.ScanDeviceInfo();
-                    Thread.Sleep(SLEEP_TIME);
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine("the real Data scan failed:" + e);
                 }
+                Thread.Sleep(SLEEP_TIME);
             }
         }
     }

@@ -203,6 +203,7 @@ namespace JalnoNor.DAQ.Core.Service
             {
                 memoryService.Stop();
             }
+            isRunning = false;
         }
 
         public   string ipcCode = "003";
