@@ -18,17 +18,17 @@ namespace JalnoNor.DAQ.Core.FileBuffer
 
         private string signFilePath;
 
-        private string dllPath;
+        private string folderPath;
         private string buffFileName;
         private string signFileName;
 
-        public BufferService(string dllPath,string buffFile,string signFile)
+        public BufferService(string folderPath,string buffFile,string signFile)
         {
-            dllPath = Path.Combine(dllPath, Path.GetFileNameWithoutExtension(buffFile) + "/");//每个缓存文件一个文件夹，发送完后整体删除
-            this.dllPath = dllPath;
+            folderPath = Path.Combine(folderPath, Path.GetFileNameWithoutExtension(buffFile) + "/");//每个缓存文件一个文件夹，发送完后整体删除
+            this.folderPath = folderPath;
             this.buffFileName = buffFile;
             this.signFileName = signFile;
-            signFilePath = dllPath + signFileName;
+            signFilePath = folderPath + signFileName;
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace JalnoNor.DAQ.Core.FileBuffer
             }
             foreach (ImageContent img in imgList)//将ImageContent的Data获取再写到另一个文件
             {
-                string path = this.dllPath + Guid.NewGuid().ToString("N") + ".jpeg";
+                string path = this.folderPath + Guid.NewGuid().ToString("N") + ".jpeg";
                 img.ImgUrl = path;
                 bool result = ImageHelper.CreateImageFromBytes(img.ImgUrl, img.ImgData);
                 if (result)
@@ -188,13 +188,13 @@ namespace JalnoNor.DAQ.Core.FileBuffer
         private void InitSignInfo()
         {
             //创建Buffer文件
-            if (!Directory.Exists(this.dllPath))
+            if (!Directory.Exists(this.folderPath))
             {
-                Directory.CreateDirectory(this.dllPath);
+                Directory.CreateDirectory(this.folderPath);
             }
             if (fsObj == null)
             {
-                string buffFilePath = this.dllPath + buffFileName;
+                string buffFilePath = this.folderPath + buffFileName;
                 fsObj = new FileStream(buffFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Delete);
                 sReadObj = new StreamReader(fsObj);
                 sWriteObj = new StreamWriter(fsObj);
@@ -230,7 +230,7 @@ namespace JalnoNor.DAQ.Core.FileBuffer
             finally
             {
                 signInfo = null;
-                Directory.Delete(dllPath, true);
+                Directory.Delete(folderPath, true);
             }
         }
 
@@ -239,18 +239,18 @@ namespace JalnoNor.DAQ.Core.FileBuffer
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="IoDService"></param>
-        /// <param name="vehList"></param>
-        private bool SendIoDInfo<T>(SendIoDService IoDService, List<T> vehList)
+        /// <param name="IoDList"></param>
+        private bool SendIoDInfo<T>(SendIoDService IoDService, List<T> IoDList)
         {
             try
             {
                 bool result = false;
                 //判断泛型是否为vehInfo集合
-                if (vehList is List<VehicleInfo>)
+                if (IoDList is List<VehicleInfo>)
                 {
                     //将VehicleInfo对象转为List<VehicleInfo> 传输对象
                     List<VehicleInfo> vehInfoList = new List<VehicleInfo>();
-                    foreach (T obj in vehList)
+                    foreach (T obj in IoDList)
                     {
                         VehicleInfo vehInfo = obj as VehicleInfo;
                         GetImgData(vehInfo.ImageList);
@@ -259,10 +259,10 @@ namespace JalnoNor.DAQ.Core.FileBuffer
                     //发送成功后 将发送数量写入标志文件
                     result = IoDService.SendVehiclesThrift(vehInfoList);
                 }
-                else if (vehList is List<FaceInfo>)
+                else if (IoDList is List<FaceInfo>)
                 {
                     List<FaceInfo> FaceInfoList = new List<FaceInfo>();
-                    foreach (T obj in vehList)
+                    foreach (T obj in IoDList)
                     {
                         FaceInfo FaceInfo = obj as FaceInfo;
                         GetImgData(FaceInfo.ImageList);
@@ -277,10 +277,10 @@ namespace JalnoNor.DAQ.Core.FileBuffer
                 }
 
                 //更新打标数据
-                signInfo.SendLines = signInfo.SendLines + vehList.Count;
+                signInfo.SendLines = signInfo.SendLines + IoDList.Count;
                 string signStr = JsonConvert.SerializeObject(signInfo);
                 FileHelper.WriteSignInfo(signFilePath, signStr);
-                vehList.Clear();
+                IoDList.Clear();
 
                 return true;
             }

@@ -13,7 +13,7 @@ namespace JalnoNor.DAQ.Core.Service
         String IoDIp;
         int IoDPort;
         private IoDServiceClient IoDClient = null;
-        private long tmpCount = 0;
+        private long sendCount = 0;
         public SendIoDService(String ip, int port)
         {
             this.IoDIp = ip;
@@ -46,8 +46,8 @@ namespace JalnoNor.DAQ.Core.Service
                 String showMsg = null;
                 if (retCode == 200)
                 {
-                    tmpCount+= sendLength;
-                    showMsg = string.Format("send {0}:{1} number of vehicles {2} success.send count{3}", IoDIp, IoDPort, sendLength, tmpCount);
+                    sendCount+= sendLength;
+                    showMsg = string.Format("send {0}:{1} number of vehicles {2} success.send count{3}", IoDIp, IoDPort, sendLength, sendCount);
                     isSuccess = true;
                 }
                 else
@@ -92,8 +92,8 @@ namespace JalnoNor.DAQ.Core.Service
                 String showMsg = null;
                 if (retCode == 200)
                 {
-                    tmpCount += sendLength;
-                    showMsg = string.Format("send [{0}:{1}] number of faceInfos [{2}] success.send count [{3}]", IoDIp, IoDPort, sendLength, tmpCount);
+                    sendCount += sendLength;
+                    showMsg = string.Format("send [{0}:{1}] number of faceInfos [{2}] success.send count [{3}]", IoDIp, IoDPort, sendLength, sendCount);
                     isSuccess = true;
                 }
                 else

@@ -9,7 +9,7 @@ namespace JalnoNor.DAQ.Core.Service
     public abstract class AbsUploadService
     {
         protected SendIoDService IoDService = null;
-        protected Thread sendVehThread;
+        protected Thread sendThread;
         protected BufferService buffService = null;
         protected bool isRunning = true;
         protected int defaultPerSize = 50;
@@ -23,11 +23,11 @@ namespace JalnoNor.DAQ.Core.Service
         {
             IoDService = new SendIoDService(iodIp, iodPort);
             Stop();
-            if (sendVehThread==null)
+            if (sendThread==null)
             {
                 isRunning = true;
-                sendVehThread = new Thread(SendIoDInfo);
-                sendVehThread.Start();
+                sendThread = new Thread(SendIoDInfo);
+                sendThread.Start();
             }
 
             if (CoreService.GetInstance().ITSParamInfo!=null)
@@ -40,10 +40,10 @@ namespace JalnoNor.DAQ.Core.Service
         {   isRunning = false;
             try
             {
-                if (sendVehThread != null)
+                if (sendThread != null)
                 {
-                    sendVehThread.Abort();
-                    sendVehThread = null;
+                    sendThread.Abort();
+                    sendThread = null;
                 }
                 if (IoDService!=null)
                 {

@@ -103,7 +103,7 @@ namespace JalnoNor.DAQ.Core.Service
 
             try
             {
-                string filePath = exePath + "DAQFieldInfo.json";
+                string filePath = configPath + "DAQFieldInfo.json";
                 if (!File.Exists(filePath))
                 {
                     Console.WriteLine("the FieldInfo.json is not exists: " + filePath);
@@ -130,7 +130,7 @@ namespace JalnoNor.DAQ.Core.Service
             try
             {
                
-                string filePath = exePath + "DAQFieldMapping.json";
+                string filePath = configPath + "DAQFieldMapping.json";
                 if (!File.Exists(filePath))
                 {
                     Console.WriteLine("the DAQFieldMapping.json is not exists: " + filePath);
@@ -160,7 +160,7 @@ namespace JalnoNor.DAQ.Core.Service
             try
             {
                 
-                string filePath = exePath + "ITSConfig.json";
+                string filePath = configPath + "ITSConfig.json";
                 if (!File.Exists(filePath))
                 {
                     Console.WriteLine("the ITSConfig is not exists. " + filePath);
@@ -213,7 +213,7 @@ namespace JalnoNor.DAQ.Core.Service
         private static CoreService s_coreService = null;       
         private SDKPluginService pluginService = null;
         private SysMemoryService memoryService = null;
-        private string exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config/");
+        private string configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config/");
         private ITSParamInfo iTSParamInfo;
         private VehicleFieldInfo vehicleFieldInfo;
         private bool isRunning = false;
