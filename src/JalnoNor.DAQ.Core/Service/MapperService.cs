@@ -87,7 +87,7 @@ namespace JalnoNor.DAQ.Core.Service
                         if (item.dicFieldMap == null)
                             item.dicFieldMap = new Dictionary<string, string>();
                         object jsonValue = null;
-                        bool isOk = dicFieldMapping.TryGetValue(item.beanValue, out jsonValue);
+                        dicFieldMapping.TryGetValue(item.beanValue, out jsonValue);
                         Dictionary<string, object> dicThirdValueMapper = JsonConvert.DeserializeObject<Dictionary<string, object>>(jsonValue.ToString());
                         foreach (var itemNew in dicThirdValueMapper)
                         {
@@ -166,8 +166,7 @@ namespace JalnoNor.DAQ.Core.Service
                 item.dicFieldMap = new Dictionary<string, string>();
             if (channelFields == null)
             {
-                Type myType = typeof(ChannelInfo);
-                channelFields = myType.GetProperties();
+                channelFields = typeof(ChannelInfo).GetProperties();
             }
             bool isChannel = false;
             foreach (PropertyInfo variant in channelFields)
@@ -193,8 +192,7 @@ namespace JalnoNor.DAQ.Core.Service
                 item.dicFieldMap = new Dictionary<string, string>();
             if (roadFields == null)
             {
-                Type myType = typeof(RoadMonitorInfo);
-                roadFields = myType.GetProperties();
+                roadFields = typeof(RoadMonitorInfo).GetProperties();
             }
             bool isRoad = false;
             foreach (PropertyInfo variant in roadFields)
@@ -216,10 +214,10 @@ namespace JalnoNor.DAQ.Core.Service
         }
         public string getMapperKey(string fieldName, string thirdValue)
         {
-            DAQFieldInfo model = CoreService.GetInstance().ProcessInfo.FieldMapper.FirstOrDefault((DAQFieldInfo t) => t.beanValue == fieldName);
+            DAQFieldInfo model = CoreService.GetInstance().ProcessInfo.FieldMapper.FirstOrDefault(t => t.beanValue == fieldName);
             if (model != null)
             {
-                KeyValuePair<string, string> key = model.dicFieldMap.FirstOrDefault((KeyValuePair<string, string> t) => t.Value == thirdValue);
+                KeyValuePair<string, string> key = model.dicFieldMap.FirstOrDefault(t => t.Value == thirdValue);
                 return key.Key;
             }
             else

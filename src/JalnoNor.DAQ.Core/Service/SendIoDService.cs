@@ -30,8 +30,7 @@ namespace JalnoNor.DAQ.Core.Service
                 bool isSuccess = false;
                 if (IoDClient == null)
                 {
-                    bool isCreat = linkThriftServer();
-                    if (!isCreat)
+                    if (!linkThriftServer())
                     {
                         return isSuccess;
                     }
@@ -72,8 +71,7 @@ namespace JalnoNor.DAQ.Core.Service
                 bool isSuccess = false;
                 if (IoDClient == null)
                 {
-                    bool isBuild = linkThriftServer();
-                    if (!isBuild)
+                    if (!linkThriftServer())
                     {
                         return isSuccess;
 

@@ -177,9 +177,7 @@ namespace JalnoNor.DAQ.Core.Service
                     {
                         continue;
                     }
-                    Assembly DLL = Assembly.Load(item.dllName);
-                    object obj = DLL.CreateInstance(item.bean, false);
-                    service = obj as AbsSDKPlugin;
+                    service = Assembly.Load(item.dllName).CreateInstance(item.bean, false) as AbsSDKPlugin;
                     break;
                 }
 
